@@ -21,11 +21,11 @@ public class CDebug
         Debug.LogFormat( format, args );
     }
 
-    static void LogInternal( bool exec, bool tra, object message )
+    static void LogInternal( bool exec, bool trace, object message )
     {
         if( exec )
         {
-            if( tra )
+            if( trace )
             {
                 Debug.Log( message );
             }
@@ -45,11 +45,11 @@ public class CDebug
         }
     }
 
-    static void LogInternal( bool exec, bool tra, object message, Object context )
+    static void LogInternal( bool exec, bool trace, object message, Object context )
     {
         if( exec )
         {
-            if( tra )
+            if( trace )
             {
                 Debug.Log( message, context );
             }
@@ -69,11 +69,11 @@ public class CDebug
         }
     }
 
-    static void LogFormatInternal( bool exec, bool tra, string format, params object[] args )
+    static void LogFormatInternal( bool exec, bool trace, string format, params object[] args )
     {
         if( exec )
         {
-            if( tra )
+            if( trace )
             {
                 Debug.LogFormat( format, args );
             }
@@ -93,24 +93,24 @@ public class CDebug
         }
     }
 
-    static void CoreInternal( CDebugLogset dat, string cls, object message )
+    static void CoreInternal( CDebugLogset logset, string cls, object message )
     {
-        if( Debug.isDebugBuild && dat.enable )
+        if( Debug.isDebugBuild && logset.enable )
         {
             string tag = string.Empty;
-            if( !string.IsNullOrEmpty( dat.name ) )
+            if( !string.IsNullOrEmpty( logset.name ) )
             {
-                tag = string.Format( "[{0}] ", dat.name);
+                tag = string.Format( "[{0}] ", logset.name);
             }
 
-            string me = string.Empty;
+            string prefix = string.Empty;
             if( !string.IsNullOrEmpty( cls ) )
             {
-                me = string.Format( "{0}.", cls );
+                prefix = string.Format( "{0}.", cls );
             }
 
-            string msg = string.Format("<color={3}>{0}{1}{2}</color>", tag, me, message, dat.color );
-            LogInternal( true, dat.trace, msg );
+            string msg = string.Format("<color={3}>{0}{1}{2}</color>", tag, prefix, message, logset.color );
+            LogInternal( true, logset.trace, msg );
         }
     }
 
@@ -343,7 +343,7 @@ public class CDebugSetting : ScriptableObject
 
     public CDebugLogs GetSets(string tag)
     {
-        return System.Array.Find( Sets, Mem => Mem.name == tag );
+        return System.Array.Find( Sets, set => set.name == tag );
     }
 
     public void SetSets( CDebugLogset tag )
