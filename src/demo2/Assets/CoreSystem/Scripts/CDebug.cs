@@ -358,7 +358,7 @@ public class CDebugSetting : ScriptableObject
 
     public bool IsSets(string tag)
     {
-        return GetSets(tag) == null ? false : true;
+        return GetSets(tag) != null;
     }
 
 }
